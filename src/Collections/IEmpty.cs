@@ -1,0 +1,5 @@
+namespace NORDEREN.Collections {
+    public interface IEmpty {
+        bool IsEmpty();
+    }
+}

@@ -1,0 +1,5 @@
+namespace NORDEREN.Collections {
+    public interface ITreeable<T> {
+        bool IsParentOf(T PossibleChild);
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Data.Common;
+
+namespace NORDEREN.DB;
+
+internal interface ITx { object Raw { get; } }
+internal interface ICmd { int Exec(); }
+internal interface IConn
+{
+    object Raw { get; }
+    ICmd CreateCommand(string sql);
+}
+
+internal interface IDataTableImporter
+{
+    System.Data.DataTable CreateFromType<T>();
+    System.Data.DataTable CreateFromList<T>(List<T> list);
+    System.Data.DataTable CreateFromValue<T>(T value);
+}

@@ -1,0 +1,5 @@
+using System.Text.Json;
+
+namespace GARTETO.Types;
+
+public enum DiffOp { Deleted, Set, None, TypeMismatch }

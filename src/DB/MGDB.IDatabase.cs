@@ -10,10 +10,3 @@ internal interface IConn
     object Raw { get; }
     ICmd CreateCommand(string sql);
 }
-
-internal interface IDataTableImporter
-{
-    System.Data.DataTable CreateFromType<T>();
-    System.Data.DataTable CreateFromList<T>(List<T> list);
-    System.Data.DataTable CreateFromValue<T>(T value);
-}

@@ -58,7 +58,7 @@ namespace NORDEREN.Text {
 			using var ms = new MemoryStream(pdfBytes);
 			// Without a password the document opens with the reader's default mode; the permission
 			// check below then rejects files that forbid modification.
-			using var pdf = pw == null ? PdfReader.Open(ms) : PdfReader.Open(ms, pw);
+			using var pdf = pw == null ? PdfReader.Open(ms) : PdfReader.Open(ms, pw, PdfDocumentOpenMode.Modify);
 			if (!pdf.SecuritySettings.PermitModifyDocument) {
 				throw new InvalidOperationException("PDF darf nicht verschlüsselt sein.");
 			}

@@ -12,6 +12,12 @@ using System.Collections;
 namespace NORDEREN.Text {
 	public class Pdf {
 
+		static Pdf() {
+			// PDFsharp reads text fields with an XFont; where it finds no fonts of its own (Linux),
+			// its fail-safe resolver steps in, while Windows keeps its own fonts.
+			PdfSharp.Fonts.GlobalFontSettings.FallbackFontResolver ??= new PdfSharp.Snippets.Font.FailsafeFontResolver();
+		}
+
 		public static byte[] ConvertHTMLToPDF(string HTMLCode, Uri RequestUri, PaperKind format = PaperKind.A4) {
 			var converter = new BasicConverter(new PdfTools());
 			var doc = new HtmlToPdfDocument() {
@@ -62,7 +68,7 @@ namespace NORDEREN.Text {
 			if (!pdf.SecuritySettings.PermitModifyDocument) {
 				throw new InvalidOperationException("PDF darf nicht verschlüsselt sein.");
 			}
-			if (pdf.AcroForm != null && pdf.AcroForm.Fields.Count > 0) {
+			if (HasFields(pdf) && pdf.AcroForm.Fields.Count > 0) {
 				// Tells viewers to rebuild field appearances, since the old /AP streams are
 				// removed below and none are generated here.
 				pdf.AcroForm.Elements.SetBoolean("/NeedAppearances", true);
@@ -244,7 +250,7 @@ namespace NORDEREN.Text {
 			using var ms = new MemoryStream(pdfBytes);
 			var pdf = PdfReader.Open(ms, PdfDocumentOpenMode.Import);
 
-			var form = pdf.AcroForm;
+			var form = HasFields(pdf) ? pdf.AcroForm : null;
 			// Covers both a missing AcroForm and one with no fields.
 			if (!(form?.Fields.Count > 0)) yield break;
 			foreach (var item in form!.Fields) {
@@ -264,6 +270,13 @@ namespace NORDEREN.Text {
 			}
 		}
 
+
+		/// <summary>
+		/// PDFsharp throws on reading a missing AcroForm or its missing /Fields (as flatten leaves
+		/// it), so both are checked first.
+		/// </summary>
+		private static bool HasFields(PdfDocument pdf) =>
+			pdf.Internals.Catalog.Elements.GetDictionary("/AcroForm")?.Elements.ContainsKey("/Fields") == true;
 
 		/// <summary>
 		/// Hilfsfunktion: liest /T aus dem Feldwörterbuch und sucht den passenden

@@ -11,10 +11,11 @@ namespace NORDEREN.Text {
 	public record PdfFeld (string Name, string Typ, string Wert, string Standardwert, string Kommentar)
     {
 	    /// <summary>
-	    /// Typ is the field's .NET class name; Wert is null when the field has no value, and
+	    /// Typ is the field's .NET class name; Wert is the text of a string value (a name such as
+	    /// /Yes stays as it is) and null when the field has no value, and
 	    /// Standardwert and Kommentar come from /DV and /TU.
 	    /// </summary>
-	    public static PdfFeld Make(PdfAcroField f) => new(f.Name, f.GetType().Name, f.Value?.ToString(), f.Elements.GetString(PdfAcroField.Keys.DV), f.Elements.GetString(PdfAcroField.Keys.TU));
+	    public static PdfFeld Make(PdfAcroField f) => new(f.Name, f.GetType().Name, f.Value is PdfString s ? s.Value : f.Value?.ToString(), f.Elements.GetString(PdfAcroField.Keys.DV), f.Elements.GetString(PdfAcroField.Keys.TU));
 	}
 
 }

@@ -40,3 +40,51 @@ public class XmlHelperTests
         Assert.Throws<NotFoundException>(() => x.AddLD("/r/z", ld, "Z", "0"));
     }
 }
+
+public class XmlHelperWeitereTests
+{
+    public class Person
+    {
+        public string Name { get; set; }
+    }
+
+    [Fact]
+    public void AddValue_GetValue_und_Textfunktionen()
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml("<r><a x='1'>alt</a><b/></r>");
+        var x = new XmlHelper { XML = doc };
+        x.AddValue("/r/a", "neu");
+        x.AddValue("/r/a/x", "2");
+        x.AddValue("/r/b", "");
+        Assert.Equal("neu", x.GetValue("/r/a").InnerText);
+        Assert.Equal("2", XmlHelper.GetValue(doc, "/r/a/@x", null).Value);
+        Assert.Throws<NotFoundException>(() => x.AddValue("/r/a/y", "3"));
+        Assert.Throws<NotFoundException>(() => x.AddValue("/r/c/d", "3"));
+        Assert.Null(XmlHelper.GetValue(null, "/r", null));
+
+        Assert.Equal("<r>\r\n  <a>1</a>\r\n</r>".ReplaceLineEndings(), XmlHelper.PrettyPrint("<r><a>1</a></r>", false).ReplaceLineEndings());
+        Assert.Equal("<kaputt", XmlHelper.PrettyPrint("<kaputt", true));
+        Assert.Equal("<r>\n  <b c=\"1\">2</b>\n</r>".ReplaceLineEndings(),
+            XmlHelper.RemoveAllNamespaces("<n:r xmlns:n='urn:x' a='1'><n:b c='1'>2</n:b></n:r>").ReplaceLineEndings());
+
+        var datei = Path.GetTempFileName();
+        var xml = XmlHelper.Serialize(datei, new Person { Name = "Anna" }, false);
+        Assert.Contains("<Name>Anna</Name>", xml);
+        Assert.Equal(xml, File.ReadAllText(datei));
+        File.Delete(datei);
+    }
+
+    [Fact]
+    public void XmlExtension_Remove_entfernt_Elemente_und_Attribute()
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml("<r a='1' b='2'><a/><b/><a/></r>");
+        var r = doc.DocumentElement;
+        r.Remove(["a"], XmlExtension.RemoveType.ElementsAndAttributes);
+        Assert.Equal("<r b=\"2\"><b /><a /></r>", r.OuterXml);
+        r.Remove(["b"], XmlExtension.RemoveType.Attributes);
+        r.Remove(["fehlt"], XmlExtension.RemoveType.Elements);
+        Assert.Equal("<r><b /><a /></r>", r.OuterXml);
+    }
+}

@@ -36,7 +36,11 @@ public static class DateTools
 
     public static DateTime Cut(this DateTime dt, params DateTime[] Grenzen)
     {
-        return DateTime.Now;
+        // Schneidet dt auf den Bereich, den die Grenzen aufspannen.
+        if (Grenzen == null || Grenzen.Length == 0) return dt;
+        var min = Grenzen.Min();
+        var max = Grenzen.Max();
+        return dt < min ? min : dt > max ? max : dt;
     }
     private const int MAXVAL = 65536;
 
@@ -64,9 +68,9 @@ public static class DateTools
             { @"übermorgen", 2 },
             { "morgen", 1 },
             { "gestern", -1 },
-            { "nächster\\s+Erster", (NaechsterErster(DateTime.Now) - DateTime.Now).Days },
+            { "nächster\\s+Erster", (NaechsterErster(DateTime.Today) - DateTime.Today).Days },
             { "Jahresanfang", -1 * DateTime.Now.DayOfYear + 1 },
-            { "Jahresende",( Neujahr(DateTime.Now.AddYears(1)).AddDays(-1) ).DayOfYear - DateTime.Now.DayOfYear + 1 },
+            { "Jahresende",( Neujahr(DateTime.Now.AddYears(1)).AddDays(-1) ).DayOfYear - DateTime.Now.DayOfYear },
             { "in\\s+einem\\s+Monat", 9 + MAXVAL},
             { "vor\\s+einem\\s+Monat", 10 + MAXVAL },
             { @"vor\s+([0-9]{1,3})\s+Monaten", 1 + MAXVAL},

@@ -21,7 +21,7 @@ public class Suchbaum<T>(T Stelle)
             if (k.Stelle!.Equals(Element[0])) kind = k;
         if (kind == null)
         {
-            kind = new Suchbaum<T>(Element[0]);
+            kind = new Suchbaum<T>(Element[0]) { Vater = this };
             Kinder.Add(kind);
         }
         kind.Add(Element.Skip(1).ToArray());
@@ -37,11 +37,16 @@ public class Suchbaum<T>(T Stelle)
 
     public Suchbaum<T>? LeafOf(T[] Element)
     {
-        return null;
+        // Follows the path as Contains does; null where the path is absent.
+        if (Element.Length < 1) return this;
+        var kind = Kinder.FirstOrDefault(k => k.Stelle!.Equals(Element[0]));
+        return kind?.LeafOf(Element.Skip(1).ToArray());
     }
 
     public void Remove(T[] Element)
     {
+        // The node at the end of the path goes, with all below it.
         var leaf = LeafOf(Element);
+        leaf?.Vater?.Kinder.Remove(leaf);
     }
 }

@@ -8,6 +8,11 @@ namespace NORDEREN.IF
 {
     public static class SMS77
     {
+        /// <summary>
+        /// Adresse des SMS-Gateways, an die sendSMS seine Anfragen schickt.
+        /// </summary>
+        public static string Gateway = "https://gateway.sms77.io/api/sms";
+
         static Dictionary<int, string> SMSFehler = new Dictionary<int, string>() {
                 { 101,"Versand an mindestens einen Empfänger fehlgeschlagen"},
                 { 201, "Absender ungültig. Erlaubt sind max 11 alphanumerische oder 16 numerische Zeichen." },
@@ -38,11 +43,11 @@ namespace NORDEREN.IF
             {
                 DateTimeOffset rückgabeDatum = (DateTimeOffset)Datum.Value.ToUniversalTime();
                 long a = rückgabeDatum.ToUnixTimeSeconds();
-                url = $"https://gateway.sms77.io/api/sms?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}&delay={a}";
+                url = $"{Gateway}?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}&delay={a}";
             }
             else
             {
-                url = $"https://gateway.sms77.io/api/sms?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}";
+                url = $"{Gateway}?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}";
             }
             ServicePointManager.SecurityProtocol = st;
             WebClient webClient = new();

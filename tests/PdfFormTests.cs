@@ -49,11 +49,7 @@ public class PdfFormTests
         Assert.Equal(
             ["Name/PdfTextField", "Strasse$Ort/PdfTextField", "Aktiv/PdfCheckBoxField", "Geboren/PdfTextField"],
             Pdf.ExtractPdfFields(Formular()).Select(f => f.Name + "/" + f.Typ));
-        var ohneFormular = new PdfDocument();
-        ohneFormular.AddPage();
-        var ms = new MemoryStream();
-        ohneFormular.Save(ms);
-        Assert.Empty(Pdf.ExtractPdfFields(ms.ToArray()));
+        Assert.Empty(Pdf.ExtractPdfFields(PdfTests.Seiten(595)));
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class PdfTests
 {
     internal static PdfDocument Lesen(byte[] pdf) => PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import);
 
-    static byte[] Seiten(params int[] breiten)
+    internal static byte[] Seiten(params int[] breiten)
     {
         var doc = new PdfDocument();
         foreach (var b in breiten)

@@ -86,7 +86,7 @@ public class CollectionTests
         Assert.False(new[] { 2, 1 }.IsOrdered());
         Assert.Equal([1, 2, 3], new[] { 3, 1, 3, 2, 1 }.RemoveDuplicates());
         Assert.True(arr.ContainsAll(1, 9));
-        Assert.False(arr.ContainsAll(1, 1));
+        Assert.False(arr.ContainsAll(1, 7));
         Assert.True(arr.ContainsAny(7, 9));
         Assert.False(arr.ContainsAny(7));
         Assert.Equal("[a],[b]", new[] { "a", null, "b" }.Concatenate(",", "[", "]"));

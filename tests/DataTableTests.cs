@@ -38,6 +38,12 @@ public class DataTableTests
         var datei = dt.SaveCsv(AllowedColumns: ["nr"], Header: "", AllowRow: r => !r.IsNull("Nr"));
         Assert.Equal(["1", "3"], File.ReadAllLines(datei).Select(z => z.TrimStart('\uFEFF')));
         File.Delete(datei);
+        ms = new MemoryStream();
+        dt.SaveCsv(ms, AllowedColumns: ["name"]);
+        Assert.Equal("Name\n\"Anna\"\n\"Ben \"\"B\"\"\"\n\"Anna\"\n", System.Text.Encoding.UTF8.GetString(ms.ToArray()).TrimStart('\uFEFF').ReplaceLineEndings("\n"));
+        var zahlen = new DataTable();
+        zahlen.CreateFromList(new List<int> { 4, 5 });
+        Assert.Equal([4, 5], zahlen.AsList<int>());
 
         Assert.Equal("<table><tr><th>Nr</th></tr><tr><td>1</td></tr><tr><td></td></tr><tr><td>3</td></tr></table>", dt.AsHtml(["Nr", "fehlt"]));
         Assert.Equal("", dt.AsHtml(["fehlt"]));
@@ -62,6 +68,7 @@ public class DataTableTests
         Assert.Equal("Ben \"B\"", r.fs("Name"));
         Assert.Null(r.Get<int?>("Nr"));
         Assert.Equal(3m, dt.Rows[2].fd("Nr"));
+        Assert.Equal(DayOfWeek.Wednesday, dt.Rows[2].Get<DayOfWeek>("Nr"));
         Assert.Equal(-1, r.Get("fehlt", -1));
         Assert.Equal(-1, r.Get<int?>(-1, "fehlt", "Nr"));
         Assert.Equal(3, dt.Rows[2].Get<int?>(-1, "fehlt", "Nr"));
@@ -146,6 +153,7 @@ public class DataTableTests
     public class Daten
     {
         public long Feld;
+        public DayOfWeek? Tag;
         public int Zahl { get; set; }
         public DateTime Datum { get; set; } = new(2026, 12, 18);
         public decimal Betrag { get; set; } = 1234.5m;
@@ -160,13 +168,15 @@ public class DataTableTests
         Reflexion.SetDataMember(d, felder.GetField("Feld"), 5);
         Reflexion.SetDataMember(d, felder.GetProperty("Zahl"), 7);
         Reflexion.SetDataMember(d, felder.GetProperty("Zahl"), DBNull.Value);
+        Reflexion.SetDataMember(d, felder.GetField("Tag"), 1);
         Assert.Equal(5L, d.Feld);
+        Assert.Equal(DayOfWeek.Monday, d.Tag);
         Assert.Equal(7, felder.GetProperty("Zahl").GetValue(d));
         var ex = Assert.Throws<BJException>(() => Reflexion.SetDataMember(d, felder.GetProperty("Zahl"), "x"));
         Assert.Equal("Fehler beim Verarbeiten von Zahl", ex.Message);
         Assert.Throws<BJException>(() => Reflexion.SetDataMember(d, felder.GetMethod("ToString"), 1));
 
-        Assert.Equal(["Feld", "Zahl", "Datum", "Betrag", "Leer"], Reflexion.GetDataMembers(felder).Select(m => m.Name));
+        Assert.Equal(["Feld", "Tag", "Zahl", "Datum", "Betrag", "Leer"], Reflexion.GetDataMembers(felder).Select(m => m.Name));
         var daten = Reflexion.getData(d);
         Assert.Equal(5L, daten["Feld"]);
         Assert.Null(daten["Leer"]);

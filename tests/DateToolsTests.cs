@@ -76,6 +76,7 @@ public class DateToolsTests
 
         Assert.True(Zeitraum.Touching(q1, maerzBisJuni));
         Assert.False(Zeitraum.Touching(q1, herbst));
+        Assert.True(Zeitraum.Touching(new Zeitraum(new DateTime(2026, 2, 1), new DateTime(2026, 2, 28)), q1));
         Assert.True(Zeitraum.Touching(new DateTime(2026, 1, 1), new DateTime(2026, 2, 1), new DateTime(2026, 2, 1), new DateTime(2026, 3, 1)));
     }
 }

@@ -22,6 +22,7 @@ public class JsonHelperTests
             new Difference("e", "String", "Number", DiffOp.TypeMismatch),
         ], diffs);
         Assert.Empty(JsonHelper.CompareJsonStrings(Alt, Alt));
+        Assert.Empty(JsonHelper.CompareJsonStrings("""{"d":"1899-12-30T00:00:00"}""", "{}"));
     }
 
     [Fact]

@@ -89,6 +89,7 @@ public class MailTests(SmtpPeer smtp) : IClassFixture<SmtpPeer>
         Assert.Equal("<b>fett</b>", m.HtmlBody);
         Assert.Equal("cc@mail.example", m.Cc.Mailboxes.Single().Address);
         Assert.Equal(["a.txt"], Anhaenge(m));
+        new FileStream(a1, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         Assert.Equal(["an@mail.example", "bcc@mail.example", "cc@mail.example"], smtp.Nachrichten[^1].An.Order());
         Directory.Delete(tmp, true);
     }

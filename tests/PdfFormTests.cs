@@ -41,6 +41,9 @@ public class PdfFormTests
         return ms.ToArray();
     }
 
+    static PdfDictionary Feld(PdfDocument doc, string name) =>
+        doc.Pages[0].Elements.GetArray("/Annots").Elements.Select(r => (PdfDictionary)((PdfReference)r).Value).Single(f => f.Elements.GetString("/T") == name);
+
     static Dictionary<string, string> Werte(byte[] pdf) => Pdf.ExtractPdfFields(pdf).ToDictionary(f => f.Name, f => f.Wert);
 
     [Fact]
@@ -60,6 +63,9 @@ public class PdfFormTests
         Assert.Equal("Anna", werte["Name"]);
         Assert.Equal("Hauptstr. 1, Bremen", werte["Strasse$Ort"]);
         Assert.Equal("/Yes", werte["Aktiv"]);
+
+        var radio = Formular(doc => Feld(doc, "Aktiv").Elements.SetInteger("/Ff", 1 << 15));
+        Assert.Equal("PdfRadioButtonField", Pdf.ExtractPdfFields(Pdf.FormFillAll(daten, radio, null, false)).Single(f => f.Name == "Aktiv").Typ);
 
         daten["Aktiv"] = "nein";
         Assert.Equal("/Off", Werte(Pdf.FormFillAll(daten, Formular(), null, false))["Aktiv"]);
@@ -87,6 +93,7 @@ public class PdfFormTests
         var pdf = Pdf.FormFillAll(new Dictionary<string, object> { ["Strasse"] = "Hauptstr. 1", ["Ort"] = "Bremen" }, Formular(), null, true);
         Assert.Empty(Pdf.ExtractPdfFields(pdf));
         Assert.Equal(1, PdfTests.Lesen(pdf).PageCount);
+        Assert.Equal(1, Feld(PdfTests.Lesen(pdf), "Name").Elements.GetInteger("/Ff"));
     }
 
     [Fact]

@@ -30,6 +30,7 @@ public class QueryTests
     public void Execute_liefert_die_gefilterten_Zeilen()
     {
         Assert.Equal([1, 4], Nummern(q => { q.addMenge("Name", "A*,Dora"); q.addBereich("Nr", "1-4"); q.addNummern("Nr", "1, 4, 7"); }));
+        Assert.Equal([2, 4], Nummern(q => q.addMenge("Name", "Babette, Dora")));
     }
 
     [Fact]

@@ -62,6 +62,11 @@ public class XmlHelperWeitereTests
         Assert.Throws<NotFoundException>(() => x.AddValue("/r/a/y", "3"));
         Assert.Throws<NotFoundException>(() => x.AddValue("/r/c/d", "3"));
         Assert.Null(XmlHelper.GetValue(null, "/r", null));
+        doc.LoadXml("<n:r xmlns:n='urn:x'><n:a x='1'/></n:r>");
+        var nsm = new XmlNamespaceManager(doc.NameTable);
+        nsm.AddNamespace("n", "urn:x");
+        XmlHelper.AddValue(doc, "/n:r/n:a/x", "2", nsm);
+        Assert.Equal("2", doc.DocumentElement.FirstChild.Attributes["x"].Value);
 
         Assert.Equal("<r>\r\n  <a>1</a>\r\n</r>".ReplaceLineEndings(), XmlHelper.PrettyPrint("<r><a>1</a></r>", false).ReplaceLineEndings());
         Assert.Equal("<kaputt", XmlHelper.PrettyPrint("<kaputt", true));

@@ -140,7 +140,7 @@ public static class DateTools
         if (m.Groups.Count > 1) cnt = int.Parse(m.Groups[1].Value);
         var replace = (DateTime d, int cnt) =>
         {
-            text = Regex.Replace(text, pat, d.ToString(FMT), RegexOptions.IgnoreCase);
+            text = text.Remove(m.Index, m.Length).Insert(m.Index, d.ToString(FMT));
         };
         var bsp = new Dictionary<int, (DateTime date, int cnt)>()
         {

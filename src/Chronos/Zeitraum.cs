@@ -80,7 +80,7 @@ public class Zeitraum
 
     public static bool Touching(Zeitraum z1, Zeitraum z2)
     {
-        return z1.Contains(z2.Beginn) || z1.Contains(z2.Ende);
+        return z1.Contains(z2.Beginn) || z1.Contains(z2.Ende) || z2.Contains(z1.Beginn);
     }
 
     public static bool Touching(DateTime Beginn1, DateTime Ende1, DateTime Beginn2, DateTime Ende2)

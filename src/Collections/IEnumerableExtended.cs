@@ -505,9 +505,8 @@ namespace NORDEREN.Collections
         {
             if (tests == null || tests.Length == 0)
                 return true;
-            // Intersect yields distinct values, so duplicate entries in tests make the counts
-            // differ: [1] with tests 1 and 1 gives 1 match against a count of 2 and returns false.
-            return(tests.Length == list.Intersect(tests).Count());
+            // Intersect yields distinct values, so the distinct tests are counted.
+            return(tests.Distinct().Count() == list.Intersect(tests).Count());
         }
 
         /// <summary>

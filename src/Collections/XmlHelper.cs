@@ -60,7 +60,7 @@ public class XmlHelper : DataHelper
             var i = Ziel.LastIndexOf('/');
             var a = Ziel[..i];
             var attribute = Ziel[(i + 1)..];
-            target = xml.SelectSingleNode(a);
+            target = nsm != null ? xml.SelectSingleNode(a, nsm) : xml.SelectSingleNode(a);
             if (target != null)
             {
                 var t = target.Attributes?[attribute];

@@ -355,16 +355,19 @@ namespace NORDEREN.DB
             StreamWriter sw = new StreamWriter(target, System.Text.Encoding.UTF8);
             // Die Spaltenkoeffs ermitteln
             if (AllowedColumns != null) AllowedColumns = AllowedColumns.Select(s => s.ToLowerInvariant()).ToArray();
+            // Die letzte übernommene Spalte endet ohne Trennzeichen
+            int last = dt.Columns.Count - 1;
+            while (AllowedColumns != null && last >= 0 && !AllowedColumns.Contains(dt.Columns[last].ColumnName.ToLowerInvariant())) last--;
             // Header erstellen
             if (Header == null)
             {
                 // Standard: Headerinfo ist Spaltenname
-                for (int i = 0; i < dt.Columns.Count - 1; i++)
+                for (int i = 0; i < last; i++)
                 {
                     if (AllowedColumns == null || AllowedColumns.Contains(dt.Columns[i].ColumnName.ToLowerInvariant()))
                         sw.Write(dt.Columns[i].ColumnName + ";");
                 }
-                sw.WriteLine(dt.Columns[dt.Columns.Count - 1].ColumnName);
+                sw.WriteLine(last >= 0 ? dt.Columns[last].ColumnName : "");
             }
             else if (!String.IsNullOrEmpty(Header))  // Wenn leer, dann kein Header!
                 // Header verwenden
@@ -387,7 +390,7 @@ namespace NORDEREN.DB
                             if (dt.Columns[j].DataType == typeof(string))
                                 s = Textmarker + s.Replace("\"", "\"\"") + Textmarker;
                             // Trennzeichen einfügen
-                            if (j < dt.Columns.Count - 1) s += ";";
+                            if (j < last) s += ";";
                             // Schreiben
                             sw.Write(s);
                         }
@@ -467,6 +470,8 @@ namespace NORDEREN.DB
         /// <param name="source">Die Quelle</param>
         private static void ImportObject<T>(this DataTable dt, T source)
         {
+            // Werttypen stehen in der einen Spalte "value", die CreateFromType anlegt
+            if (typeof(T).IsValueType) { dt.Rows.Add(source); return; }
             PropertyInfo[] pi = typeof(T).GetProperties();
             var vals = new object[pi.Length];
             for (int i = 0; i < vals.Length; i++)
@@ -845,7 +850,7 @@ namespace NORDEREN.DB
             Type underlying = Nullable.GetUnderlyingType(typeof(T));
             if (underlying != null)
                 return underlying.IsEnum ? (T)Enum.ToObject(underlying, val) : (T)Convert.ChangeType(val, underlying);
-            return (T)Convert.ChangeType(val, typeof(T));
+            return typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), val) : (T)Convert.ChangeType(val, typeof(T));
         }
         public static T Get<T>(this DataRow row, string ColumnName, T def)
         {

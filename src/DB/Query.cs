@@ -183,17 +183,16 @@ namespace NORDEREN.DB
             var Terms = new List<String>();
             foreach (var EinzelWert in Elements)
             {
-                // The wildcard test looks at the untrimmed entry; only matching entries are
-                // trimmed and have '?' mapped to '_' and '*' to '%', while plain entries keep
-                // their spaces. Example: 'A*, B' gives ' AND (X LIKE @0 OR X=@1)' with @0 = 'A%'
-                // and @1 = ' B'.
+                // Every entry is trimmed; entries with a wildcard have '?' mapped to '_' and '*'
+                // to '%'. Example: 'A*, B' gives ' AND (X LIKE @0 OR X=@1)' with @0 = 'A%'
+                // and @1 = 'B'.
                 if (("*%?_".ToCharArray()).Any(c => EinzelWert.Contains(c)))
                 {
                     Terms.Add(String.Format("{0} LIKE {1}", Attribut, AddSqlP(EinzelWert.Trim().Replace('?','_').Replace('*','%'))));
                 }
                 else
                 {
-                    Terms.Add(String.Format("{0}={1}", Attribut, AddSqlP(EinzelWert)));
+                    Terms.Add(String.Format("{0}={1}", Attribut, AddSqlP(EinzelWert.Trim())));
                 }
             }
 

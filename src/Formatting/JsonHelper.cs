@@ -8,8 +8,8 @@ namespace NORDEREN.Formatting
         public static List<Difference> CompareJsonStrings(string json1, string json2)
         {
             // JSON-Strings in JsonDocuments parsen
-            JsonDocument document1 = JsonDocument.Parse(json1);
-            JsonDocument document2 = JsonDocument.Parse(json2);
+            using JsonDocument document1 = JsonDocument.Parse(json1);
+            using JsonDocument document2 = JsonDocument.Parse(json2);
             List<Difference> differences = [];
 
             // Beginne den rekursiven Vergleich an der Root-Ebene
@@ -171,7 +171,7 @@ namespace NORDEREN.Formatting
         {
             if (DateTime.TryParse(dateStr, out var parsedDate))
             {
-                var yearsLowerLimit = DateTime.Today.AddYears(-200); // 200 years should suffice to catch 0.12.1899 in German
+                var yearsLowerLimit = new DateTime(1900, 1, 1); // catches the placeholder 30.12.1899 and older dates
                 return parsedDate < yearsLowerLimit; // Prüfung auf extrem alte Daten
             }
 

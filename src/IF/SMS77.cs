@@ -50,12 +50,12 @@ namespace NORDEREN.IF
                 url = $"{Gateway}?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}";
             }
             ServicePointManager.SecurityProtocol = st;
-            WebClient webClient = new();
+            using WebClient webClient = new();
             string gesendetSMS = webClient.DownloadString(url);
             if (gesendetSMS.StartsWith("100")) { return true; }
             int FehlerNr = 11;
-            if (!gesendetSMS.StartsWith("11")) { FehlerNr = int.Parse(gesendetSMS.Substring(0, 3)); }
-            throw new InvalidOperationException($"Fehler Nummer {FehlerNr}: {SMSFehler[FehlerNr]}");
+            if (!gesendetSMS.StartsWith("11")) { int.TryParse(gesendetSMS.Substring(0, Math.Min(3, gesendetSMS.Length)), out FehlerNr); }
+            throw new InvalidOperationException($"Fehler Nummer {FehlerNr}: {SMSFehler.GetValueOrDefault(FehlerNr, gesendetSMS)}");
         }
 
     }

@@ -47,7 +47,7 @@ namespace NORDEREN.Net
 
             // A new client is made for each call, and credentials are set only when they were
             // given.
-            SmtpClient smtp = new SmtpClient(MailServer);
+            using SmtpClient smtp = new SmtpClient(MailServer);
 
             if (Credentials != null)
                 smtp.Credentials = Credentials;

@@ -86,7 +86,7 @@ namespace NORDEREN.Net
                         int cnt = dict.Keys.Where(k => k.StartsWith(fn)).Count() + 1;
                         string name = (cnt == 1 ? fn + ext : string.Format("{0}{1}{2}", fn, cnt, ext));
                         // Each file is opened here and stays open until the finally block below.
-                        dict.Add(name, new FileStream(file, FileMode.Open));
+                        dict.Add(name, new FileStream(file, FileMode.Open, FileAccess.Read));
                     }
             }
             try
@@ -111,7 +111,7 @@ namespace NORDEREN.Net
 
         public static void sendMailHtml(string to, string from, string CC, string subject, string body, params string[] Attachments)
         {
-            MailMessage msg = new MailMessage();
+            using MailMessage msg = new MailMessage();
             msg.From = new MailAddress(from);
             msg.To.Add(to);
             if (!string.IsNullOrEmpty(CC))
@@ -157,7 +157,7 @@ namespace NORDEREN.Net
 
             // A new client per call reads the current static server and login, so changes to them
             // take effect on the next send.
-            SmtpClient smtp = new SmtpClient(MailServer);
+            using SmtpClient smtp = new SmtpClient(MailServer);
 
             if (Credentials != null)
                 smtp.Credentials = Credentials;

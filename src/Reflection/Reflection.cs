@@ -52,9 +52,11 @@ namespace NORDEREN.Reflection
                 if (mi is FieldInfo)
                 {
                     FieldInfo fi = mi as FieldInfo;
-                    // Fields get the value converted to their type first, so an int 5 can go into
-                    // a long field; properties receive the value as passed.
-                    fi.SetValue(target, Convert.ChangeType(value, fi.FieldType));
+                    // Fields get the value converted to their type first (for a nullable field its
+                    // underlying type), so an int 5 can go into a long, long? or enum field;
+                    // properties receive the value as passed.
+                    Type ft = Nullable.GetUnderlyingType(fi.FieldType) ?? fi.FieldType;
+                    fi.SetValue(target, ft.IsEnum ? Enum.ToObject(ft, value) : Convert.ChangeType(value, ft));
                 }
                 else if (mi is PropertyInfo)
                 {

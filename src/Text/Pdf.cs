@@ -127,7 +127,8 @@ namespace NORDEREN.Text {
 							dict.Elements["/V"] = isTrue ? onState : offState;
 							dict.Elements["/AS"] = isTrue ? onState : offState;
 							dict.Elements.Remove("/AP"); // Darstellung löschen, 
-							if(!flatten) dict.Elements.SetInteger("/Ff", 0);  // editierbar lassen
+							// Only the read-only bit is cleared, so radio groups keep their flag.
+							if(!flatten) dict.Elements.SetInteger("/Ff", dict.Elements.GetInteger("/Ff") & ~1);  // editierbar lassen
 							break;
 
 						default:
@@ -295,7 +296,7 @@ namespace NORDEREN.Text {
 
 
 		/// <summary>
-		/// Marks text and button fields with a flag value then drops the /Fields array, so viewers
+		/// Sets the read-only flag of text and button fields then drops the /Fields array, so viewers
 		/// no longer list them as form fields.
 		/// </summary>
 		internal static void Helper(PdfDocument document) {
@@ -312,7 +313,7 @@ namespace NORDEREN.Text {
 				if (dict is null) continue;
 				var ft = dict.Elements.GetString("/FT");
 				if (ft == "/Tx"|| ft == "/Btn")
-					dict.Elements.SetBoolean("/Ff", true);
+					dict.Elements.SetInteger("/Ff", dict.Elements.GetInteger("/Ff") | 1);
 			}
 
 			// Pass 2: remove the form fields

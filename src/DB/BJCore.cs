@@ -847,10 +847,8 @@ namespace NORDEREN.DB
                 throw new ArgumentException("Die Datenzeile enthält keine Spalte mit dem angegebenen Namen " + ColumnName);
             object val = row[ColumnName];
             if (DBNull.Value.Equals(val)) return default(T);
-            Type underlying = Nullable.GetUnderlyingType(typeof(T));
-            if (underlying != null)
-                return underlying.IsEnum ? (T)Enum.ToObject(underlying, val) : (T)Convert.ChangeType(val, underlying);
-            return typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), val) : (T)Convert.ChangeType(val, typeof(T));
+            Type underlying = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            return underlying.IsEnum ? (T)Enum.ToObject(underlying, val) : (T)Convert.ChangeType(val, underlying);
         }
         public static T Get<T>(this DataRow row, string ColumnName, T def)
         {

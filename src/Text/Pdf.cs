@@ -30,7 +30,7 @@ namespace NORDEREN.Text {
 				Objects = {
 				new ObjectSettings() {
 					PagesCount = true,
-					HtmlContent = MakeImgTagsRelative(HTMLCode, RequestUri),
+					HtmlContent = MakeImgTagsAbsolute(HTMLCode, RequestUri),
 					WebSettings = {
 						DefaultEncoding = "utf-8",
 						LoadImages = true,
@@ -42,10 +42,7 @@ namespace NORDEREN.Text {
 			};
 
 
-			using var ms = new MemoryStream();
-			var pdfBytes = converter.Convert(doc);
-			ms.Write(pdfBytes, 0, pdfBytes.Length);
-			return ms.ToArray();
+			return converter.Convert(doc);
 		}
 
 
@@ -137,7 +134,7 @@ namespace NORDEREN.Text {
 				}
 
 				// Flatten: die Formularfelder entfernen, indem die AcroFields gelöscht werden.
-				if (flatten) Helper(pdf);
+				if (flatten) Flatten(pdf);
 			}
 			using var outStream = new MemoryStream();
 			pdf.Save(outStream);
@@ -207,7 +204,7 @@ namespace NORDEREN.Text {
 		/// Rewrites non-absolute img src values to start with the request's scheme and authority,
 		/// so the converter can load them; only root-relative paths give valid URLs.
 		/// </summary>
-		private static string MakeImgTagsRelative(string html, Uri requestUri) {
+		private static string MakeImgTagsAbsolute(string html, Uri requestUri) {
 			if (string.IsNullOrWhiteSpace(html)) return string.Empty;
 
 			// src='...' oder src="..."
@@ -299,7 +296,7 @@ namespace NORDEREN.Text {
 		/// Sets the read-only flag of text and button fields then drops the /Fields array, so viewers
 		/// no longer list them as form fields.
 		/// </summary>
-		internal static void Helper(PdfDocument document) {
+		internal static void Flatten(PdfDocument document) {
 			var form = document.AcroForm;
 			if (form is null)  return;
 

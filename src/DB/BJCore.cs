@@ -276,11 +276,11 @@ namespace NORDEREN.DB
             {
                 case System.Data.SqlClient.SqlConnection sys_con:
                     if (t != null && !(t is System.Data.SqlClient.SqlTransaction)) throw new Exception("Connection und Transaction müssen aus dem gleichen Namespace stammen (System|Microsoft).Data.SqlClient");
-                    dt.BulkInsert(Connection as System.Data.SqlClient.SqlConnection, tableName, t as System.Data.SqlClient.SqlTransaction, mapping, mappingUmdrehen);
+                    dt.BulkInsert(sys_con, tableName, t as System.Data.SqlClient.SqlTransaction, mapping, mappingUmdrehen);
                     break;
-                case Microsoft.Data.SqlClient.SqlConnection ms_sys_con:
+                case Microsoft.Data.SqlClient.SqlConnection ms_con:
                     if (t != null && !(t is Microsoft.Data.SqlClient.SqlTransaction)) throw new Exception("Connection und Transaction müssen aus dem gleichen Namespace stammen (System|Microsoft).Data.SqlClient");
-                    dt.BulkInsert(Connection as Microsoft.Data.SqlClient.SqlConnection, tableName, t as Microsoft.Data.SqlClient.SqlTransaction, mapping, mappingUmdrehen);
+                    dt.BulkInsert(ms_con, tableName, t as Microsoft.Data.SqlClient.SqlTransaction, mapping, mappingUmdrehen);
                     break;
                 default:
                     throw new Exception("BulkInsert funktioniert nur für System.Data.SqlClient und Microsoft.Data.SqlClient!");

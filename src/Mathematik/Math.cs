@@ -26,7 +26,7 @@ namespace NORDEREN.Mathematik
             // Zero and negative inputs return 0; 472 gives 2 + 7 + 4 = 13.
             while (i > 0)
             {
-                rtn += +i % 10;
+                rtn += i % 10;
                 i /= 10;
             }
             return rtn;

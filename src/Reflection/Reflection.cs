@@ -66,7 +66,7 @@ namespace NORDEREN.Reflection
             }
             catch (Exception ex)
             {
-                throw new BJException("Fehler beim Verarbeiten von " + (mi as MemberInfo).Name, ex);
+                throw new BJException("Fehler beim Verarbeiten von " + mi.Name, ex);
             }
         }
 

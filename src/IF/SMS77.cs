@@ -41,9 +41,9 @@ namespace NORDEREN.IF
             string url = null;
             if (Datum is not null)
             {
-                DateTimeOffset rückgabeDatum = (DateTimeOffset)Datum.Value.ToUniversalTime();
-                long a = rückgabeDatum.ToUnixTimeSeconds();
-                url = $"{Gateway}?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}&delay={a}";
+                DateTimeOffset versandDatum = Datum.Value.ToUniversalTime();
+                long delay = versandDatum.ToUnixTimeSeconds();
+                url = $"{Gateway}?u={u}&p={p}&to={SmsNr}&text={HttpUtility.UrlEncode(text)}&delay={delay}";
             }
             else
             {
@@ -51,11 +51,11 @@ namespace NORDEREN.IF
             }
             ServicePointManager.SecurityProtocol = st;
             using WebClient webClient = new();
-            string gesendetSMS = webClient.DownloadString(url);
-            if (gesendetSMS.StartsWith("100")) { return true; }
+            string antwort = webClient.DownloadString(url);
+            if (antwort.StartsWith("100")) { return true; }
             int FehlerNr = 11;
-            if (!gesendetSMS.StartsWith("11")) { int.TryParse(gesendetSMS.Substring(0, Math.Min(3, gesendetSMS.Length)), out FehlerNr); }
-            throw new InvalidOperationException($"Fehler Nummer {FehlerNr}: {SMSFehler.GetValueOrDefault(FehlerNr, gesendetSMS)}");
+            if (!antwort.StartsWith("11")) { int.TryParse(antwort.Substring(0, Math.Min(3, antwort.Length)), out FehlerNr); }
+            throw new InvalidOperationException($"Fehler Nummer {FehlerNr}: {SMSFehler.GetValueOrDefault(FehlerNr, antwort)}");
         }
 
     }

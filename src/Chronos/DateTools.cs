@@ -60,7 +60,6 @@ public static class DateTools
     static string preProcessDateI(string text)
     {
         if (string.IsNullOrEmpty(text)) return text;
-        var _text = text;
         var d = new Dictionary<string, int>()
         {
             { "heute",  0 },
@@ -92,21 +91,21 @@ public static class DateTools
         };
         foreach (var key in d.Keys)
         {
-            var match = Regex.Match(_text, key, RegexOptions.IgnoreCase);
+            var match = Regex.Match(text, key, RegexOptions.IgnoreCase);
             if (!match.Success) continue;
 
             if (d[key] > MAXVAL)
             {
-                _text = Spezialfall(_text, match, d[key] - MAXVAL, key);
+                text = Spezialfall(text, match, d[key] - MAXVAL, key);
             }
             else
             {
                 var newDate = DateTime.Now.Date.AddDays(d[key]);
-                _text = Regex.Replace(_text, key, newDate.ToString(FMT), RegexOptions.IgnoreCase);
+                text = Regex.Replace(text, key, newDate.ToString(FMT), RegexOptions.IgnoreCase);
             }
         }
         var template = @"((0?[1-9]|[12][0-9]|3[01])[- /.](0?[1-9]|1[012])[- /.](19|20)\d\d)\s*(\+|\-)\s*([0-9]{1,6})\s*(Tage|Wochen|Monate|Jahre)";
-        var m = Regex.Match(_text, template, RegexOptions.IgnoreCase);
+        var m = Regex.Match(text, template, RegexOptions.IgnoreCase);
         if (m.Success)
         {
             DateTime d1 = DateTime.Parse(m.Groups[1].Value);
@@ -127,11 +126,11 @@ public static class DateTools
                     d1 = d1.AddYears(direction * (int)val);
                     break;
             }
-            _text = _text.Replace(m.Groups[0].Value, d1.ToString(FMT));
+            text = text.Replace(m.Groups[0].Value, d1.ToString(FMT));
         }
 
 
-        return _text;
+        return text;
     }
     static string Spezialfall(string text, Match m, int Fall, string pat)
     {

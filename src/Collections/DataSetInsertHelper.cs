@@ -23,12 +23,10 @@ namespace NORDEREN.Collections
                     // columns, remember in its last column.
                     if (curtab.Rows.Count < 1)
                     {
-                        var ii = 0;
-                        var iii = curtab.Columns.Count - 1;
                         var newrow = curtab.NewRow();
-                        newrow[ii] = 0;
+                        newrow[0] = 0;
                         if (curtab.Columns.Count > 1)
-                            newrow[iii] = remember;
+                            newrow[curtab.Columns.Count - 1] = remember;
                         curtab.Rows.Add(newrow);
                     }
 

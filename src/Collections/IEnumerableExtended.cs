@@ -293,18 +293,18 @@ namespace NORDEREN.Collections
             // collected, and every other element is then copied out. Example: [3, 1, 3, 2, 1]
             // sorts to [1, 1, 2, 3, 3], indices 1 and 4 are marked, and the result is [1, 2, 3],
             // so the output is in sorted order, not input order.
-            var task = src.ToArray();
-            Array.Sort(task);
-            var murks = new System.Collections.Generic.List<int>();
-            for (int i = 1; i < task.Length; i++)
-                if (CompareWithNull(task[i], task[i - 1]) == 0)
-                    murks.Add(i);
-            var result = new T[task.Length - murks.Count];
+            var sorted = src.ToArray();
+            Array.Sort(sorted);
+            var duplicates = new System.Collections.Generic.List<int>();
+            for (int i = 1; i < sorted.Length; i++)
+                if (CompareWithNull(sorted[i], sorted[i - 1]) == 0)
+                    duplicates.Add(i);
+            var result = new T[sorted.Length - duplicates.Count];
             var n = 0;
             // The marked indices were added in ascending order, which is what BinarySearch needs.
-            for (int i = 0; i < task.Length; i++)
-                if (murks.BinarySearch(i) < 0)
-                    result[n++] = task[i];
+            for (int i = 0; i < sorted.Length; i++)
+                if (duplicates.BinarySearch(i) < 0)
+                    result[n++] = sorted[i];
             return result;
         }
 

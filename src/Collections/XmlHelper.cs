@@ -219,8 +219,7 @@ public class XmlHelper : DataHelper
                     ms.Flush();
                     ms.Position = 0;
                     var sr = new StreamReader(ms);
-                    var s = sr.ReadToEnd();
-                    result = s;
+                    result = sr.ReadToEnd();
                 }
                 catch (XmlException)
                 {

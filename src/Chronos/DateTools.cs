@@ -141,7 +141,7 @@ public static class DateTools
         {
             text = text.Remove(m.Index, m.Length).Insert(m.Index, d.ToString(FMT));
         };
-        var bsp = new Dictionary<int, (DateTime date, int cnt)>()
+        var faelle = new Dictionary<int, (DateTime date, int cnt)>()
         {
             {  1, (now.AddMonths(-cnt), cnt) },
             {  2, (now.AddMonths(cnt), cnt) },
@@ -156,7 +156,7 @@ public static class DateTools
             { 11, (now.AddYears(-1), cnt) },
             { 12, (now.AddYears(1), cnt) },
         };
-        replace(bsp[Fall].date, bsp[Fall].cnt);
+        replace(faelle[Fall].date, faelle[Fall].cnt);
         return text;
     }
     public static bool TryParseExacti(this string dateString, string format, out DateTime result)

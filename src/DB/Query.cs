@@ -163,8 +163,8 @@ namespace NORDEREN.DB
                 // '1, 2,3' appends ' AND Nr IN (@0,@1,@2)' with the values '1', '2' and '3'.
                 foreach (var Nummer in Werte.Split(','))
                     Namen.Add(AddSqlP(Nummer.Trim()));
-                var AuftragsnummernString = Namen.Concatenate(",");
-                Text.AppendFormat(" AND {0} IN ({1})", Attribut, AuftragsnummernString);
+                var NummernString = Namen.Concatenate(",");
+                Text.AppendFormat(" AND {0} IN ({1})", Attribut, NummernString);
             }
         }
 

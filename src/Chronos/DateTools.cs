@@ -96,7 +96,7 @@ public static class DateTools
 
             if (d[key] > MAXVAL)
             {
-                text = Spezialfall(text, match, d[key] - MAXVAL, key);
+                text = Spezialfall(text, match, d[key] - MAXVAL);
             }
             else
             {
@@ -132,7 +132,7 @@ public static class DateTools
 
         return text;
     }
-    static string Spezialfall(string text, Match m, int Fall, string pat)
+    static string Spezialfall(string text, Match m, int Fall)
     {
         var now = DateTime.Now.Date;
         var cnt = 0;
